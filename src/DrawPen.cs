@@ -67,13 +67,13 @@ namespace ScreenSnapr
                     GraphicsPath graphicsPath = new GraphicsPath();
                     graphicsPath.AddLine(m_PointList[i], m_PointList[i + 1]);
 
-                    // Each segment is widened to 7 pixels so thin strokes are easy to click.
+                    // Each segment's outline is 7 pixels wide so thin strokes are easy to click
+                    // (Mono's GraphicsPath.Widen does nothing).
                     Pen wide = new Pen(new SolidBrush(Color.Black), 7);
-                    graphicsPath.Widen(wide);
+                    bool flag = graphicsPath.IsOutlineVisible(point, wide);
 
                     wide.Dispose();
 
-                    bool flag = graphicsPath.IsVisible(point);
                     graphicsPath.Dispose();
 
                     if (flag)

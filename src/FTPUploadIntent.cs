@@ -140,13 +140,12 @@ namespace ScreenSnapr
                 if (name != null && name.Equals("snpr") && json.ContainsKey("message"))
                 {
                     this.ImagePath = json["message"];
-
-                    Helpers.CopyToClipboard(json["message"]);
                 }
             }
 
             // Runs whether or not shortening worked, so the unshortened link stays in ImagePath
-            // after a failure.
+            // and on the clipboard after a failure.
+            Helpers.CopyToClipboard(ImagePath);
             OnIntentComplete();
         }
     }

@@ -74,6 +74,8 @@ namespace ScreenSnapr
             // Default CreateParams give a hidden window that only receives messages such as
             // WM_HOTKEY.
             CreateParams cp = new CreateParams();
+            // Mono cannot create a window without a caption.
+            cp.Caption = string.Empty;
 
             this.HandledPress = false;
 
