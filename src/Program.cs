@@ -4,14 +4,14 @@ using System.Windows.Forms;
 
 namespace ScreenSnapr
 {
-    static class Program
-    {
-        [STAThread]
-        static void Main()
-        {
-            Updater.AppVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            Application.EnableVisualStyles();
-            Application.Run(new frmMain());
-        }
-    }
+	static class Program
+	{
+		[STAThread]
+		static void Main()
+		{
+			Updater.AppVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+			Application.EnableVisualStyles();
+			Application.Run(new frmMain());
+		}
+	}
 }

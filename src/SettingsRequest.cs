@@ -1,15 +1,15 @@
 namespace ScreenSnapr
 {
-    static class SettingsRequest
-    {
-        public static string ShrinkPath
-        {
-            get { return AppSettings.ServiceURL + "shrink"; }
-        }
+	static class SettingsRequest
+	{
+		public static string ShrinkPath
+		{
+			get { return AppSettings.ServiceURL + "shrink"; }
+		}
 
-        public static string FTPPingPath
-        {
-            get { return AppSettings.ServiceURL + "ftpping"; }
-        }
-    }
+		public static string FTPPingPath
+		{
+			get { return AppSettings.ServiceURL + "ftpping"; }
+		}
+	}
 }

@@ -7,104 +7,104 @@ using Xunit;
 
 namespace Tests
 {
-    public class EditorTests : IDisposable
-    {
-        frmHUB hub = App.Do(() => App.Main.CaptureScreen());
+	public class EditorTests : IDisposable
+	{
+		frmHUB hub = App.Do(() => App.Main.CaptureScreen());
 
-        public void Dispose()
-        {
-            App.Do(() => hub.Close());
-        }
+		public void Dispose()
+		{
+			App.Do(() => hub.Close());
+		}
 
-        RichTextBox TextBox(int x, int y, int x2, int y2)
-        {
-            App.Click(hub, "Text");
-            App.Drag(hub.panelFill, x, y, x2, y2);
-            return App.Do(() => (RichTextBox)hub.panelFill.Controls[hub.panelFill.Controls.Count - 1]);
-        }
+		RichTextBox TextBox(int x, int y, int x2, int y2)
+		{
+			App.Click(hub, "Text");
+			App.Drag(hub.panelFill, x, y, x2, y2);
+			return App.Do(() => (RichTextBox)hub.panelFill.Controls[hub.panelFill.Controls.Count - 1]);
+		}
 
-        [Fact]
-        public void StrokeKeepsThePenItWasDrawnWith()
-        {
-            frmHUB.currentPen.Color = Color.Blue;
-            App.Do(() => ((ToolStripComboBox)hub.bar.Items[4]).SelectedItem = 5);
-            App.Click(hub, "Pen");
-            App.Drag(hub.panelFill, 10, 10, 40, 10, 60, 10);
-            frmHUB.currentPen.Color = Color.Lime;
-            frmHUB.currentPen.Width = 1;
+		[Fact]
+		public void StrokeKeepsThePenItWasDrawnWith()
+		{
+			frmHUB.currentPen.Color = Color.Blue;
+			App.Do(() => ((ToolStripComboBox)hub.bar.Items[4]).SelectedItem = 5);
+			App.Click(hub, "Pen");
+			App.Drag(hub.panelFill, 10, 10, 40, 10, 60, 10);
+			frmHUB.currentPen.Color = Color.Lime;
+			frmHUB.currentPen.Width = 1;
 
-            Image image = App.Do(() => hub.Snapshot());
-            Assert.Equal(Color.Blue.ToArgb(), App.Pixel(image, 50, 12));
-            Assert.Equal(App.Pixel(hub.panelFill.Image, 50, 15), App.Pixel(image, 50, 15));
-        }
+			Image image = App.Do(() => hub.Snapshot());
+			Assert.Equal(Color.Blue.ToArgb(), App.Pixel(image, 50, 12));
+			Assert.Equal(App.Pixel(hub.panelFill.Image, 50, 15), App.Pixel(image, 50, 15));
+		}
 
-        [Fact]
-        public void TextBoxIsSizedByDraggingAndDrawnInItsFontAndColour()
-        {
-            RichTextBox box = TextBox(100, 100, 180, 150);
-            Assert.Equal(new Rectangle(100, 100, 80, 50), box.Bounds);
-            Assert.Equal("Font", box.ContextMenu.MenuItems[0].Text);
+		[Fact]
+		public void TextBoxIsSizedByDraggingAndDrawnInItsFontAndColour()
+		{
+			RichTextBox box = TextBox(100, 100, 180, 150);
+			Assert.Equal(new Rectangle(100, 100, 80, 50), box.Bounds);
+			Assert.Equal("Font", box.ContextMenu.MenuItems[0].Text);
 
-            App.Do(() => { box.Text = "WW"; box.ForeColor = Color.Blue; box.Font = new Font(box.Font.FontFamily, 20); });
-            Image image = App.Do(() => hub.Snapshot());
-            int blue = 0;
-            for (int x = 100; x < 180; x++)
-                for (int y = 100; y < 150; y++)
-                    blue += App.Pixel(image, x, y) == Color.Blue.ToArgb() ? 1 : 0;
-            Assert.True(blue > 50);
-        }
+			App.Do(() => { box.Text = "WW"; box.ForeColor = Color.Blue; box.Font = new Font(box.Font.FontFamily, 20); });
+			Image image = App.Do(() => hub.Snapshot());
+			int blue = 0;
+			for (int x = 100; x < 180; x++)
+				for (int y = 100; y < 150; y++)
+					blue += App.Pixel(image, x, y) == Color.Blue.ToArgb() ? 1 : 0;
+			Assert.True(blue > 50);
+		}
 
-        [Fact]
-        public void PointerSelectsMovesResizesAndDeletes()
-        {
-            GraphicsList list = hub.GraphicsList;
-            App.Drag(hub.panelFill, 10, 200, 60, 200);
-            RichTextBox box = TextBox(100, 100, 140, 120);
-            App.Click(hub, "Pointer");
+		[Fact]
+		public void PointerSelectsMovesResizesAndDeletes()
+		{
+			GraphicsList list = hub.GraphicsList;
+			App.Drag(hub.panelFill, 10, 200, 60, 200);
+			RichTextBox box = TextBox(100, 100, 140, 120);
+			App.Click(hub, "Pointer");
 
-            App.Drag(hub.panelFill, 0, 90, 300, 300);
-            Assert.Equal(2, list.SelectionCount);
-            App.Drag(hub.panelFill, 200, 250, 200, 250);
-            Assert.Equal(0, list.SelectionCount);
-            App.Drag(hub.panelFill, 35, 201, 45, 211);
-            Assert.IsType<DrawPen>(list.GetSelected().Single());
-            Assert.Equal(0, list[1].HitTest(new Point(45, 210)));
-            Assert.Equal(-1, list[1].HitTest(new Point(35, 200)));
+			App.Drag(hub.panelFill, 0, 90, 300, 300);
+			Assert.Equal(2, list.SelectionCount);
+			App.Drag(hub.panelFill, 200, 250, 200, 250);
+			Assert.Equal(0, list.SelectionCount);
+			App.Drag(hub.panelFill, 35, 201, 45, 211);
+			Assert.IsType<DrawPen>(list.GetSelected().Single());
+			Assert.Equal(0, list[1].HitTest(new Point(45, 210)));
+			Assert.Equal(-1, list[1].HitTest(new Point(35, 200)));
 
-            App.Drag(box, 5, 5, 15, 15);
-            Assert.Same(box, ((DrawText)list.GetSelected().Single()).Parent);
-            Assert.Equal(new Point(110, 110), box.Location);
-            App.Drag(hub.panelFill, 151, 131, 170, 150);
-            Assert.Equal(new Size(60, 40), box.Size);
+			App.Drag(box, 5, 5, 15, 15);
+			Assert.Same(box, ((DrawText)list.GetSelected().Single()).Parent);
+			Assert.Equal(new Point(110, 110), box.Location);
+			App.Drag(hub.panelFill, 151, 131, 170, 150);
+			Assert.Equal(new Size(60, 40), box.Size);
 
-            App.Click(hub, "Delete");
-            Assert.False(box.Visible);
-            Assert.IsType<DrawPen>(list[0]);
-            Assert.Equal(1, list.Count);
-        }
+			App.Click(hub, "Delete");
+			Assert.False(box.Visible);
+			Assert.IsType<DrawPen>(list[0]);
+			Assert.Equal(1, list.Count);
+		}
 
-        [Fact]
-        public void UndoRedoAndClear()
-        {
-            GraphicsList list = hub.GraphicsList;
-            App.Drag(hub.panelFill, 10, 10, 20, 20);
-            RichTextBox box = TextBox(100, 100, 140, 120);
+		[Fact]
+		public void UndoRedoAndClear()
+		{
+			GraphicsList list = hub.GraphicsList;
+			App.Drag(hub.panelFill, 10, 10, 20, 20);
+			RichTextBox box = TextBox(100, 100, 140, 120);
 
-            App.Click(hub, "Undo");
-            Assert.False(box.Visible);
-            Assert.IsType<DrawPen>(list[0]);
-            App.Click(hub, "Redo");
-            Assert.True(box.Visible);
-            Assert.Equal(2, list.Count);
+			App.Click(hub, "Undo");
+			Assert.False(box.Visible);
+			Assert.IsType<DrawPen>(list[0]);
+			App.Click(hub, "Redo");
+			Assert.True(box.Visible);
+			Assert.Equal(2, list.Count);
 
-            App.Click(hub, "Undo");
-            App.Drag(hub.panelFill, 30, 30, 40, 40);
-            App.Click(hub, "Redo");
-            Assert.Equal(2, list.Count);
+			App.Click(hub, "Undo");
+			App.Drag(hub.panelFill, 30, 30, 40, 40);
+			App.Click(hub, "Redo");
+			Assert.Equal(2, list.Count);
 
-            App.Click(hub, "Clear");
-            Assert.Equal(0, list.Count);
-            Assert.False(box.Visible);
-        }
-    }
+			App.Click(hub, "Clear");
+			Assert.Equal(0, list.Count);
+			Assert.False(box.Visible);
+		}
+	}
 }

@@ -1,0 +1,100 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading;
+using ScreenSnapr;
+using Xunit;
+
+namespace Tests
+{
+	public class UploadTests : IDisposable
+	{
+		frmHUB hub = App.Do(() => App.Main.CaptureScreen());
+		string ftpOut = AppSettings.FTPOut;
+		int ftpPort = AppSettings.FTPPort;
+
+		public UploadTests()
+		{
+			frmHUB.currentPen = new Pen(Color.Blue, 5);
+			App.Drag(hub.panelFill, 10, 10, 60, 10);
+			App.Do(() => { App.Main.icon.BalloonTipText = ""; System.Windows.Forms.Clipboard.SetText("none"); });
+		}
+
+		public void Dispose()
+		{
+			App.Do(() => hub.Close());
+			AppSettings.ShrinkURL = false;
+			AppSettings.FTPOut = ftpOut;
+			AppSettings.FTPPort = ftpPort;
+		}
+
+		string Upload(string item, string balloon)
+		{
+			App.Click(hub, item);
+			App.Until(() => App.Do(() => App.Main.icon.BalloonTipText) == balloon);
+			return App.Do(() => System.Windows.Forms.Clipboard.GetText());
+		}
+
+		static void AssertIsTheDrawnCapture(string link)
+		{
+			Image image = Image.FromStream(new MemoryStream(new WebClient().DownloadData(link)));
+			Assert.Equal(Color.Blue.ToArgb(), App.Pixel(image, 35, 10));
+		}
+
+		static int Uploads()
+		{
+			return int.Parse(Regex.Match(new WebClient().DownloadString(AppSettings.ServiceURL), "\"uploads\": \"(\\d+)").Groups[1].Value);
+		}
+
+		[Fact]
+		public void UploadPutsTheLinkOnTheClipboardAndCountsIt()
+		{
+			int uploads = Uploads();
+			string link = Upload("Upload", "Your image has been uploaded and is ready to be shared!");
+			Assert.Matches(@"^http://localhost:8765/\d{10}-[a-z0-9]{8}\.png$", link);
+			AssertIsTheDrawnCapture(link);
+			App.Until(() => Uploads() == uploads + 1);
+		}
+
+		[Fact]
+		public void ShorteningGivesALinkThatOpensTheImage()
+		{
+			AppSettings.ShrinkURL = true;
+			string link = Upload("Upload", "Your image has been uploaded and is ready to be shared!");
+			Assert.Matches(@"^http://localhost:8765/s/\d+$", link);
+			AssertIsTheDrawnCapture(link);
+		}
+
+		[Fact]
+		public void RefusedShorteningKeepsTheLongLink()
+		{
+			AppSettings.ShrinkURL = true;
+			AppSettings.FTPOut = "images";
+			Assert.Matches(@"^images/\d+-\w+\.png$", Upload("Upload", "Your image has been uploaded and is ready to be shared!"));
+		}
+
+		[Fact]
+		public void WrongFtpServerUploadsNothing()
+		{
+			string[] files = Directory.GetFiles(Environment.GetEnvironmentVariable("FTP_DIR"));
+			AppSettings.FTPPort = 1;
+			App.Click(hub, "Upload");
+			Thread.Sleep(2000);
+			Assert.Equal(files, Directory.GetFiles(Environment.GetEnvironmentVariable("FTP_DIR")));
+			Assert.Equal("none", App.Do(() => System.Windows.Forms.Clipboard.GetText()));
+			Assert.Equal("", App.Do(() => App.Main.icon.BalloonTipText));
+		}
+
+		[Fact]
+		public void EmailHandsTheLinkToTheMailClient()
+		{
+			File.Delete("/tmp/xdg-open.log");
+			string link = Upload("E-mail", "Your link is ready to be emailed!");
+			App.Until(() => File.Exists("/tmp/xdg-open.log"));
+			Assert.Equal("mailto:?body=" + link + "\n", File.ReadAllText("/tmp/xdg-open.log"));
+		}
+	}
+}
