@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -59,8 +60,8 @@ namespace ScreenSnapr
 		{
 			if (selecting)
 			{
-				Rectangle r = Rectangle.FromLTRB(System.Math.Min(start.X, e.X), System.Math.Min(start.Y, e.Y),
-					System.Math.Max(start.X, e.X), System.Math.Max(start.Y, e.Y));
+				Rectangle r = Rectangle.FromLTRB(Math.Min(start.X, e.X), Math.Min(start.Y, e.Y),
+					Math.Max(start.X, e.X), Math.Max(start.Y, e.Y));
 				foreach (DrawObject o in drawArea.GraphicsList.GetShapesInRect(r))
 					o.Selected = true;
 				selecting = false;

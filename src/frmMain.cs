@@ -14,7 +14,7 @@ namespace ScreenSnapr
 		public static bool HasRemoteConnection;
 
 		internal NotifyIcon icon = new NotifyIcon();
-		internal SystemHotkey hotkey = new SystemHotkey();
+		private SystemHotkey hotkey = new SystemHotkey();
 		private TrayNotifications notifications;
 
 		public frmMain()

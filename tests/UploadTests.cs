@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using ScreenSnapr;
@@ -13,11 +14,12 @@ namespace Tests
 	public class UploadTests : IDisposable
 	{
 		frmHUB hub = App.Do(() => App.Main.CaptureScreen());
-		string ftpOut = AppSettings.FTPOut;
-		int ftpPort = AppSettings.FTPPort;
+		FieldInfo[] fields = typeof(AppSettings).GetFields();
+		object[] settings;
 
 		public UploadTests()
 		{
+			settings = fields.Select(f => f.GetValue(null)).ToArray();
 			frmHUB.currentPen = new Pen(Color.Blue, 5);
 			App.Drag(hub.panelFill, 10, 10, 60, 10);
 			App.Do(() => { App.Main.icon.BalloonTipText = ""; System.Windows.Forms.Clipboard.SetText("none"); });
@@ -26,9 +28,8 @@ namespace Tests
 		public void Dispose()
 		{
 			App.Do(() => hub.Close());
-			AppSettings.ShrinkURL = false;
-			AppSettings.FTPOut = ftpOut;
-			AppSettings.FTPPort = ftpPort;
+			for (int i = 0; i < fields.Length; i++)
+				fields[i].SetValue(null, settings[i]);
 		}
 
 		string Upload(string item, string balloon)
@@ -57,6 +58,15 @@ namespace Tests
 			Assert.Matches(@"^http://localhost:8765/\d{10}-[a-z0-9]{8}\.png$", link);
 			AssertIsTheDrawnCapture(link);
 			App.Until(() => Uploads() == uploads + 1);
+		}
+
+		[Fact]
+		public void NameTakesThePrefixAndLengthSet()
+		{
+			AppSettings.PrefixType = 2;
+			AppSettings.FTPPrefix = "shot";
+			AppSettings.HashLength = 4;
+			Assert.Matches(@"/shot-[a-z0-9]{4}\.png$", Upload("Upload", "Your image has been uploaded and is ready to be shared!"));
 		}
 
 		[Fact]
