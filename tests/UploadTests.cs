@@ -103,8 +103,7 @@ namespace Tests
 		{
 			File.Delete("/tmp/xdg-open.log");
 			string link = Upload("E-mail", "Your link is ready to be emailed!");
-			App.Until(() => File.Exists("/tmp/xdg-open.log"));
-			Assert.Equal("mailto:?body=" + link + "\n", File.ReadAllText("/tmp/xdg-open.log"));
+			App.Until(() => File.Exists("/tmp/xdg-open.log") && File.ReadAllText("/tmp/xdg-open.log") == "mailto:?body=" + link + "\n");
 		}
 	}
 }
