@@ -72,6 +72,7 @@ namespace ScreenSnapr
                 // Only errors raised while starting the request land here; errors during transfer
                 // arrive in the completion handler.
                 Error = ex;
+                OnIntentComplete();
             }
         }
 
@@ -117,9 +118,9 @@ namespace ScreenSnapr
                 }
             }
 
-            // With shortening on, completion waits for the shortener reply; after an upload error
-            // this handler never completes the intent.
-            if (!AppSettings.ShrinkURL && error == null)
+            // With shortening on, completion waits for the shortener reply; an upload error
+            // completes the intent at once.
+            if (!AppSettings.ShrinkURL || error != null)
             {
                 OnIntentComplete();
             }

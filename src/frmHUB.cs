@@ -132,9 +132,14 @@ namespace ScreenSnapr
 			{
 				BeginInvoke((MethodInvoker)delegate
 				{
-					if (share != null)
-						share.Execute(upload.ImagePath);
-					notifications.ShowNotification(Text, share == null ? upload.NotificationMessage : share.NotificationMessage);
+					if (upload.ImagePath == null)
+						notifications.ShowNotification(Text, "Upload failed: " + upload.Error.Message);
+					else
+					{
+						if (share != null)
+							share.Execute(upload.ImagePath);
+						notifications.ShowNotification(Text, share == null ? upload.NotificationMessage : share.NotificationMessage);
+					}
 				});
 			};
 			upload.Execute();

@@ -87,15 +87,14 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WrongFtpServerUploadsNothing()
+		public void FailedUploadIsReportedAndUploadsNothing()
 		{
 			string[] files = Directory.GetFiles(Environment.GetEnvironmentVariable("FTP_DIR"));
 			AppSettings.FTPPort = 1;
-			App.Click(hub, "Upload");
-			Thread.Sleep(2000);
+			Assert.Equal("none", Upload("Upload", "Upload failed: Unable to connect to the remote server"));
+			AppSettings.FTPServer = "no such host";
+			Assert.Equal("none", Upload("Upload", "Upload failed: Invalid URI: The hostname could not be parsed."));
 			Assert.Equal(files, Directory.GetFiles(Environment.GetEnvironmentVariable("FTP_DIR")));
-			Assert.Equal("none", App.Do(() => System.Windows.Forms.Clipboard.GetText()));
-			Assert.Equal("", App.Do(() => App.Main.icon.BalloonTipText));
 		}
 
 		[Fact]
