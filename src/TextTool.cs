@@ -53,16 +53,17 @@ namespace ScreenSnapr
         void TextTool_Click(object sender, System.EventArgs e)
         {
            FontDialog diag = new FontDialog();
+           // The font dialog edits the text box whose menu was used.
+           Control text = ((MenuItem)sender).GetContextMenu().SourceControl;
 
            diag.ShowColor = true;
-           // The font dialog always edits the newest text box, whichever box opened the menu.
-           diag.Font = this.text.Font;
-           diag.Color = this.text.ForeColor;
+           diag.Font = text.Font;
+           diag.Color = text.ForeColor;
 
            if (diag.ShowDialog() != DialogResult.Cancel)
            {
-               this.text.ForeColor = diag.Color;
-               this.text.Font = diag.Font;
+               text.ForeColor = diag.Color;
+               text.Font = diag.Font;
            }
         }
 

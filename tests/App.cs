@@ -76,9 +76,9 @@ namespace Tests
 			return ((Bitmap)image).GetPixel(x, y).ToArgb();
 		}
 
-		public static void Press(string keys)
+		public static void Xdotool(string args)
 		{
-			Process.Start("xdotool", "key " + keys).WaitForExit();
+			Process.Start("xdotool", args).WaitForExit();
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace Tests
 		{
 			App.Click(hub, "Text");
 			App.Drag(hub.panelFill, x, y, x2, y2);
-			return App.Do(() => (RichTextBox)hub.panelFill.Controls[hub.panelFill.Controls.Count - 1]);
+			return App.Do(() => (RichTextBox)hub.panelFill.Controls[0]);
 		}
 
 		[Fact]
@@ -105,6 +105,27 @@ namespace Tests
 			App.Click(hub, "Clear");
 			Assert.Equal(0, list.Count);
 			Assert.False(box.Visible);
+		}
+
+		[Fact]
+		public void FontMenuEditsTheTextBoxWhoseMenuWasUsed()
+		{
+			RichTextBox first = TextBox(100, 100, 180, 150);
+			App.Drag(hub.panelFill, 300, 100, 380, 150);
+			RichTextBox second = App.Do(() => (RichTextBox)hub.panelFill.Controls[0]);
+			App.Do(() => first.Font = new Font(first.Font.FontFamily, 20));
+			Point p = App.Do(() => first.PointToScreen(new Point(10, 10)));
+			App.Xdotool("mousemove " + p.X + " " + p.Y + " click 3 sleep 0.5 mousemove_relative 20 12 click 1");
+			Form dialog = null;
+			App.Until(() => (dialog = App.Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Font"))) != null);
+			App.Do(() =>
+			{
+				dialog.Controls.OfType<ListBox>().First(l => l.Items.Contains("Bold")).SelectedItem = "Bold";
+				dialog.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+			});
+			App.Until(() => App.Do(() => first.Font.Bold));
+			Assert.Equal(20, first.Font.Size);
+			Assert.False(second.Font.Bold);
 		}
 	}
 }

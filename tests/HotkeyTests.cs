@@ -11,7 +11,7 @@ namespace Tests
 		public void PressingTheHotkeyOpensTheEditor()
 		{
 			int editors = App.Editors().Length;
-			App.Press("ctrl+shift+c");
+			App.Xdotool("key ctrl+shift+c");
 			App.Until(() => App.Editors().Length == editors + 1);
 			App.Do(() => App.Editors()[editors].Close());
 		}
@@ -26,7 +26,7 @@ namespace Tests
 			Assert.True(App.Do(() => hotkey.RegisterHotkey(Keys.Control | Keys.Alt | Keys.A)));
 			Assert.True(App.Do(() => hotkey.RegisterHotkey(Keys.Control | Keys.Alt | Keys.B)));
 
-			App.Press("ctrl+alt+a ctrl+alt+b");
+			App.Xdotool("key ctrl+alt+a ctrl+alt+b");
 			App.Until(() => presses > 0);
 			Thread.Sleep(500);
 			Assert.Equal(1, presses);
