@@ -31,43 +31,7 @@ namespace ScreenSnapr
 
     public class DummyWindowWithEvent : NativeWindow, IDisposable
     {
-        private MessageEventHandler ProcessMessageEvent;
-
-        public event MessageEventHandler ProcessMessage
-        {
-            // Lock-free subscribe: retry until no other thread changed the delegate between read
-            // and swap.
-            add
-            {
-                MessageEventHandler handler;
-                MessageEventHandler ProcessMessageEvent2 = this.ProcessMessageEvent;
-
-                do
-                {
-                    handler = ProcessMessageEvent2;
-
-                    MessageEventHandler value2 = (MessageEventHandler)Delegate.Combine(handler, value);
-
-                    ProcessMessageEvent2 = System.Threading.Interlocked.CompareExchange(ref ProcessMessageEvent, value2, handler);
-                }
-                while ((object)ProcessMessageEvent2 != (object)handler);
-            }
-            remove
-            {
-                MessageEventHandler handler;
-                MessageEventHandler ProcessMessageEvent2 = this.ProcessMessageEvent;
-
-                do
-                {
-                    handler = ProcessMessageEvent2;
-
-                    MessageEventHandler value2 = (MessageEventHandler)Delegate.Remove(handler, value);
-
-                    ProcessMessageEvent2 = System.Threading.Interlocked.CompareExchange(ref ProcessMessageEvent, value2, handler);
-                }
-                while ((object)ProcessMessageEvent2 != (object)handler);
-            }
-        }
+        public event MessageEventHandler ProcessMessage;
 
         public DummyWindowWithEvent()
         {
@@ -84,9 +48,9 @@ namespace ScreenSnapr
 
         protected override void WndProc(ref Message m)
         {
-            if (this.ProcessMessageEvent != null)
+            if (this.ProcessMessage != null)
             {
-                this.ProcessMessageEvent(this, ref m);
+                this.ProcessMessage(this, ref m);
 
                 // The flag is reset right after the handlers run, so every message is still passed
                 // to the base WndProc.
@@ -117,8 +81,7 @@ namespace ScreenSnapr
 
     public class SystemHotkey : System.ComponentModel.Component, IDisposable
     {
-
-        private EventHandler Pressed_Event;
+        public event EventHandler Pressed;
         private DummyWindowWithEvent m_Window;
         bool m_isReg;
 
@@ -129,40 +92,6 @@ namespace ScreenSnapr
             this.m_isReg = false;
 
             m_Window.ProcessMessage += new MessageEventHandler(this.MessageEvent);
-        }
-
-        public event EventHandler Pressed
-        {
-            add
-            {
-                EventHandler handler;
-                EventHandler PressedEvent = this.Pressed_Event;
-
-                do
-                {
-                    handler = PressedEvent;
-
-                    EventHandler value2 = (EventHandler)Delegate.Combine(handler, value);
-
-                    PressedEvent = System.Threading.Interlocked.CompareExchange(ref Pressed_Event, value2, handler);
-                }
-                while ((object)PressedEvent != (object)handler);
-            }
-            remove
-            {
-                EventHandler handler;
-                EventHandler PressedEvent = this.Pressed_Event;
-
-                do
-                {
-                    handler = PressedEvent;
-
-                    EventHandler value2 = (EventHandler)Delegate.Remove(handler, value);
-
-                    PressedEvent = System.Threading.Interlocked.CompareExchange(ref Pressed_Event, value2, handler);
-                }
-                while ((object)PressedEvent != (object)handler);
-            }
         }
 
         public void Dispose()
@@ -177,9 +106,9 @@ namespace ScreenSnapr
             if (m.Msg == 0x0312 && m.WParam == (IntPtr)this.GetType().GetHashCode())
             {
                 // Fire the event if it isn't null
-                if (this.Pressed_Event != null)
+                if (this.Pressed != null)
                 {
-                    this.Pressed_Event(this, EventArgs.Empty);
+                    this.Pressed(this, EventArgs.Empty);
                 }
 
                 m_Window.HandledPress = true;
