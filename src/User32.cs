@@ -20,7 +20,7 @@ namespace ScreenSnapr
     public class User32
     {
         [DllImport("user32.dll")]
-        public static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vlc);
+        public static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vk);
 
         [DllImport("user32.dll")]
         public static extern bool UnregisterHotKey(IntPtr hWnd, int id);
@@ -69,7 +69,7 @@ namespace ScreenSnapr
 
         public void Dispose()
         {
-            if (this.Handle != (IntPtr)0)
+            if (this.Handle != IntPtr.Zero)
             {
                 this.DestroyHandle();
             }
@@ -145,11 +145,11 @@ namespace ScreenSnapr
             foreach (int m in mods)
             {
                 if (m == (int)Modifiers.MOD_CONTROL)
-                    mod += 0x20000;
+                    mod += (int)Keys.Control;
                 if (m == (int)Modifiers.MOD_SHIFT)
-                    mod += 0x10000;
+                    mod += (int)Keys.Shift;
                 if (m == (int)Modifiers.MOD_ALT)
-                    mod += 0x40000;
+                    mod += (int)Keys.Alt;
 
             }
 
