@@ -70,13 +70,13 @@ namespace ScreenSnapr
                     // Each segment's outline is 7 pixels wide so thin strokes are easy to click
                     // (Mono's GraphicsPath.Widen does nothing).
                     Pen wide = new Pen(new SolidBrush(Color.Black), 7);
-                    bool flag = graphicsPath.IsOutlineVisible(point, wide);
+                    bool hit = graphicsPath.IsOutlineVisible(point, wide);
 
                     wide.Dispose();
 
                     graphicsPath.Dispose();
 
-                    if (flag)
+                    if (hit)
                     {
                         return 0;
                     }

@@ -191,7 +191,7 @@ namespace ScreenSnapr
 				{
                     // A text shape owns a live control, which must be hidden because removing the
                     // shape alone would leave it on screen.
-                    if ((graphicsList[i] as DrawObject).GetType() == typeof(DrawText))
+                    if (graphicsList[i].GetType() == typeof(DrawText))
                     {
                         (graphicsList[i] as DrawText).Parent.Visible = false;
                     }
